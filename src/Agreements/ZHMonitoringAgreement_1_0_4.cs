@@ -4,13 +4,14 @@ using SyneZo.Agreement.Enums;
 using SyneZo.Agreement.Helpers;
 using SyneZo.Agreement.Interfaces;
 using SyneZo.Agreement.Models;
+using SensorTypes = SyneZo.Agreement.Enums.SensorTypes;
 
 namespace SyneZo.Agreement.Agreements
 {
     /// <summary>
     /// CAN协议 V1.0.4
     /// </summary>
-    public class ZHMonitoringAgreement_1_0_4 : IMonitoringCanAgreement
+    public class ZHMonitoringAgreement_1_0_4
     {
         #region private
 
@@ -437,7 +438,7 @@ namespace SyneZo.Agreement.Agreements
             try
             {
                 var reqModel = request.RequestData;
-                var msgModel = reqModel.CanMsgInfo;
+                CanMessageModel msgModel = reqModel.CanMsgInfo;
                 var deviceId = ParseExtendedMsgId(msgModel.ID);
                 var res = new SensorDataInfo { DeviceId = deviceId,SensorCount=reqModel.SensorCount };
                 for (int i = 0; i < reqModel.SensorCount; i++)
@@ -482,7 +483,7 @@ namespace SyneZo.Agreement.Agreements
             try
             {
                 var reqModel = request.RequestData;
-                var msgModel = reqModel.CanMsgInfo;
+                CanMessageModel msgModel = reqModel.CanMsgInfo;
                 var deviceId = ParseExtendedMsgId(msgModel.ID);
                 var res = new SensorDataInfo { DeviceId = deviceId,SensorCount=reqModel.SensorCount };
                 for (int i = 0; i < reqModel.SensorCount; i++)
@@ -524,7 +525,7 @@ namespace SyneZo.Agreement.Agreements
             try
             {
                 var reqModel = request.RequestData;
-                var msgModel = reqModel.CanMsgInfo;
+                CanMessageModel msgModel = reqModel.CanMsgInfo;
                 var deviceId = ParseExtendedMsgId(msgModel.ID);
                 var res = new SensorDataInfo { DeviceId = deviceId,SensorCount=reqModel.SensorCount };
                 for (int i = 0; i < reqModel.SensorCount; i++)
@@ -565,7 +566,7 @@ namespace SyneZo.Agreement.Agreements
             try
             {
                 var reqModel = request.RequestData;
-                var msgModel = reqModel.CanMsgInfo;
+                CanMessageModel msgModel = reqModel.CanMsgInfo;
                 var deviceId = ParseExtendedMsgId(msgModel.ID);
                 var res = new SensorDataInfo { DeviceId = deviceId,SensorCount=reqModel.SensorCount };
                 for (int i = 0; i < reqModel.SensorCount; i++)
@@ -608,7 +609,7 @@ namespace SyneZo.Agreement.Agreements
             try
             {
                 var reqModel = request.RequestData;
-                var msgModel = reqModel.CanMsgInfo;
+                CanMessageModel msgModel = reqModel.CanMsgInfo;
                 var deviceId = ParseExtendedMsgId(msgModel.ID);
                 var res = new SensorDataInfo { DeviceId = deviceId, SensorCount = reqModel.SensorCount };
                 for (int i = 0; i < reqModel.SensorCount; i++)

@@ -4,13 +4,14 @@ using SyneZo.Agreement.Enums;
 using SyneZo.Agreement.Helpers;
 using SyneZo.Agreement.Interfaces;
 using SyneZo.Agreement.Models;
+using SensorTypes = SyneZo.Agreement.Enums.SensorTypes;
 
 namespace SyneZo.Agreement.Agreements
 {
     /// <summary>
     /// 监管协议v1.0.6
     /// </summary>
-    public class ZHMonitoringAgreement_1_0_6 : IMonitoringCanAgreement
+    public class ZHMonitoringAgreement_1_0_6
     {
         #region 私有
         #region 解析
@@ -767,7 +768,7 @@ namespace SyneZo.Agreement.Agreements
             try
             {
                 var requestData = request.RequestData;
-                var canMsg = requestData.CanMsgInfo;
+                CanMessageModel canMsg = requestData.CanMsgInfo;
                 var deviceId = this.ParseExtendedMsgId(canMsg.ID);
                 var result = new SensorDataInfo
                 {
@@ -803,7 +804,7 @@ namespace SyneZo.Agreement.Agreements
             try
             {
                 var requestData = request.RequestData;
-                var canMsg = requestData.CanMsgInfo;
+                CanMessageModel canMsg = requestData.CanMsgInfo;
                 var deviceId = this.ParseExtendedMsgId(canMsg.ID);
                 var result = new SensorDataInfo
                 {
@@ -833,7 +834,7 @@ namespace SyneZo.Agreement.Agreements
             try
             {
                 var requestData = request.RequestData;
-                var canMsg = requestData.CanMsgInfo;
+                CanMessageModel canMsg = requestData.CanMsgInfo;
                 var deviceId = this.ParseExtendedMsgId(canMsg.ID);
                 var result = new SensorDataInfo
                 {
@@ -857,7 +858,7 @@ namespace SyneZo.Agreement.Agreements
                             tempValue = tempValue * 5 / 4095.00;
                             break;
                         case DeviceTypes.ES01_External:
-                        case DeviceTypes.ES01_External_CATL:
+                        case DeviceTypes.ES01_External_ALDETOR:
                             // The same count is scaled to a 3.3 V span. 4095 gives 3.3, and 2048
                             // gives 1.6504, which rounds to 1.65.
                             tempValue = tempValue * 3.3 / 4095.00;
@@ -885,7 +886,7 @@ namespace SyneZo.Agreement.Agreements
             try
             {
                 var requestData = request.RequestData;
-                var canMsg = requestData.CanMsgInfo;
+                CanMessageModel canMsg = requestData.CanMsgInfo;
                 var deviceId = this.ParseExtendedMsgId(canMsg.ID);
                 var result = new SensorDataInfo
                 {
@@ -915,7 +916,7 @@ namespace SyneZo.Agreement.Agreements
             try
             {
                 var requestData = request.RequestData;
-                var canMsg = requestData.CanMsgInfo;
+                CanMessageModel canMsg = requestData.CanMsgInfo;
                 var deviceId = this.ParseExtendedMsgId(canMsg.ID);
                 var result = new SensorDataInfo
                 {
@@ -1161,7 +1162,7 @@ namespace SyneZo.Agreement.Agreements
                     case 0x03: deviceType = DeviceTypes.EEM18_Box; break;
                     case 0x04: deviceType = DeviceTypes.ES01_External; break;
                     case 0x05: deviceType = DeviceTypes.EEM18_M12; break;
-                    case 0x06: deviceType = DeviceTypes.ES01_External_CATL; break;
+                    case 0x06: deviceType = DeviceTypes.ES01_External_ALDETOR; break;
                 }
                 return new AgreementResponse<DeviceTypeInfo>(new DeviceTypeInfo
                 {

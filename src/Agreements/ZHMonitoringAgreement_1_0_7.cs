@@ -1,6 +1,7 @@
 using CanLink.Core.Models;
 using System;
 using SyneZo.Agreement.Models;
+using SensorTypes = SyneZo.Agreement.Enums.SensorTypes;
 using SyneZo.Agreement.Interfaces;
 using SyneZo.Agreement.Helpers;
 using SyneZo.Agreement.Enums;
@@ -10,7 +11,7 @@ namespace SyneZo.Agreement.Agreements
     /// <summary>
     /// Can监控协议
     /// </summary>
-    public class ZHMonitoringAgreement_1_0_7 : IMonitoringCanAgreement
+    public class ZHMonitoringAgreement_1_0_7
     {
         #region [私有方法]
         /// <summary>

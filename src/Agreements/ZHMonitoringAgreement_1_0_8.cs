@@ -5,13 +5,14 @@ using SyneZo.Agreement.Enums;
 using SyneZo.Agreement.Helpers;
 using SyneZo.Agreement.Interfaces;
 using SyneZo.Agreement.Models;
+using SensorTypes = SyneZo.Agreement.Enums.SensorTypes;
 
 namespace SyneZo.Agreement.Agreements
 {
     /// <summary>
     /// ZH监控协议-1.0.8
     /// </summary>
-    public class ZHMonitoringAgreement_1_0_8 : IMonitoringCanAgreement
+    public class ZHMonitoringAgreement_1_0_8
     {
         /// <summary>
         /// 协议规则：Key 为消息ID右移8位得到的特征码，Value 包含预期 DataLength、消息类型和描述
@@ -925,7 +926,7 @@ namespace SyneZo.Agreement.Agreements
             try
             {
                 var requestData = request.RequestData;
-                var msg = requestData.CanMsgInfo;
+                CanMessageModel msg = requestData.CanMsgInfo;
                 var deviceIndex = ParseExtendedMsgId(msg.ID);
                 var result = new SensorDataInfo
                 {
@@ -962,7 +963,7 @@ namespace SyneZo.Agreement.Agreements
             try
             {
                 var requestData = request.RequestData;
-                var msg = requestData.CanMsgInfo;
+                CanMessageModel msg = requestData.CanMsgInfo;
                 var deviceIndex = ParseExtendedMsgId(msg.ID);
                 var result = new SensorDataInfo
                 {
@@ -995,7 +996,7 @@ namespace SyneZo.Agreement.Agreements
             try
             {
                 var requestData = request.RequestData;
-                var msg = requestData.CanMsgInfo;
+                CanMessageModel msg = requestData.CanMsgInfo;
                 var deviceIndex = ParseExtendedMsgId(msg.ID);
                 var result = new SensorDataInfo
                 {
@@ -1005,8 +1006,8 @@ namespace SyneZo.Agreement.Agreements
                 for (int i = 0; i < requestData.SensorCount; i++)
                 {
                     double tempValue = ((msg.Data[i * 2] * 256) + msg.Data[(2 * i) + 1]);
-                    // Scaling depends on DeviceType. Types not listed below, including ES01_M05
-                    // and unrecognised values, keep the raw count, which is still rounded.
+                    // Scaling depends on DeviceType. Types not listed below, such as unrecognised
+                    // values, keep the raw count, which is still rounded.
                     switch (requestData.DeviceType)
                     {
                         case DeviceTypes.EEM07_M01:
@@ -1019,7 +1020,8 @@ namespace SyneZo.Agreement.Agreements
                             break;
                         case DeviceTypes.ES01_External:
                         case DeviceTypes.ES01_External_ALDETOR:
-                            // For the two ES01 external types, 2048 * 3.3 / 4095 ≈ 1.6504, which
+                        case DeviceTypes.ES01_M05:
+                            // For the ES01 types, 2048 * 3.3 / 4095 ≈ 1.6504, which
                             // rounds to 1.65 below.
                             tempValue = (tempValue * 3.3) / 4095.0;
                             break;
@@ -1047,7 +1049,7 @@ namespace SyneZo.Agreement.Agreements
             try
             {
                 var requestData = request.RequestData;
-                var msg = requestData.CanMsgInfo;
+                CanMessageModel msg = requestData.CanMsgInfo;
                 var deviceIndex = ParseExtendedMsgId(msg.ID);
                 var result = new SensorDataInfo
                 {
@@ -1079,7 +1081,7 @@ namespace SyneZo.Agreement.Agreements
             try
             {
                 var requestData = request.RequestData;
-                var msg = requestData.CanMsgInfo;
+                CanMessageModel msg = requestData.CanMsgInfo;
                 var deviceIndex = ParseExtendedMsgId(msg.ID);
                 var result = new SensorDataInfo
                 {

@@ -7,6 +7,7 @@ using SyneZo.Agreement.Enums;
 using SyneZo.Agreement.Helpers;
 using SyneZo.Agreement.Interfaces;
 using SyneZo.Agreement.Models;
+using SensorTypes = SyneZo.Agreement.Enums.SensorTypes;
 
 namespace SyneZo.Agreement.Agreements
 {
@@ -950,7 +951,7 @@ namespace SyneZo.Agreement.Agreements
                         vocAlgorithm = VocAlgorithm.One;
                         break;
                     case 0x09:
-                        deviceType = DeviceTypes.EEM23_M02;
+                        deviceType = DeviceTypes.EEM23_M03;
                         vocAlgorithm = VocAlgorithm.One;
                         break;
                 }

@@ -6,6 +6,7 @@ using SyneZo.Agreement.Enums;
 using SyneZo.Agreement.Helpers;
 using SyneZo.Agreement.Interfaces;
 using SyneZo.Agreement.Models;
+using SensorTypes = SyneZo.Agreement.Enums.SensorTypes;
 
 namespace SyneZo.Agreement.Agreements
 {

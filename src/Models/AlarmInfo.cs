@@ -1,0 +1,8 @@
+namespace SyneZo.Agreement.Models;
+
+/// <summary>
+/// 分阀启动结果
+/// </summary>
+public class AlarmInfo : ResultDeviceModel
+{
+}
