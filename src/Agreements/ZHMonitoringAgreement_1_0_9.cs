@@ -794,6 +794,7 @@ namespace SyneZo.Agreement.Agreements
                 return new AgreementResponse<COSensitivityInfo>(new COSensitivityInfo()
                 {
                     DeviceId = deviceId,
+                    Result = true,
                     SensitivityValueHigh = High,
                     SensitivityValueLow = Low,
                     SensitivityValue = sensitivityValue

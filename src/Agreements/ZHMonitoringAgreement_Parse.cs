@@ -554,6 +554,7 @@ namespace SyneZo.Agreement.Agreements
                 return new AgreementResponse<COSensitivityInfo>(new COSensitivityInfo()
                 {
                     DeviceId = deviceIndex,
+                    Result = true,
                     SensitivityValueHigh = high,
                     SensitivityValueLow = low,
                     SensitivityValue = coSensitivityValue
