@@ -28,7 +28,6 @@ public class BootloaderTests : IDisposable
         var loader = create(node);
         node.Receiver = loader.ProcessCanMessage;
         loader.ProgressEvent = (channel, progress) => _progress.Add(progress);
-        loader.LogEvent = (msg, level) => { };
         return (node, loader);
     }
 
