@@ -85,7 +85,7 @@ public class CurrentProtocolTests
 
         AssertRequest(agreement.CreateReadEncodingVoltageMsg(), 0x1A91F5F4, 0x00);
         var voltage = agreement.ParseReadEncodingVoltageMsg(Req(Verified(agreement, Reply(0x1A91F4, 0x10, 0x02), CanMsgType.ReadEncodingVoltage)));
-        Assert.Equal(528, voltage.Data.VoltageValue);
+        Assert.Equal(0x1002, voltage.Data.VoltageValue);
         Assert.Equal(Dev, voltage.Data.DeviceId);
         voltage.Data.EncodingId = Dev;
         AssertRequest(agreement.CreateExecuteVoltageEncodingMsg(voltage.Data), 0x1A92F5F4, 0x10, 0x02, Dev);
@@ -175,6 +175,8 @@ public class CurrentProtocolTests
         AssertRequest(agreement.CreateValveStartMsg(), 0x11A6F5F4, 0x01, 0xFE);
         Assert.True(agreement.ParseValveStartMsg(Req(Verified(agreement, Reply(0x11A6F4, 0x01, 0xFE, 0, 0, 0, 0, 0, 0), CanMsgType.ValveStart))).Data.Result);
         Assert.False(agreement.ParseValveStartMsg(Req(Reply(0x11A6F4, 0, 0, 0, 0, 0, 0, 0, 0))).Data.Result);
+        Assert.False(agreement.ParseValveStartMsg(Req(Reply(0x11A6F4, 0x01, 0x00, 0, 0, 0, 0, 0, 0))).Data.Result);
+        Assert.False(agreement.ParseValveStartMsg(Req(Reply(0x11A6F4, 0x00, 0xFE, 0, 0, 0, 0, 0, 0))).Data.Result);
 
         AssertRequest(agreement.CreateClearFaultMsg(), 0x11A9F5F4, 0x00);
         var cleared = agreement.ParseClearFaultMsg(Req(Verified(agreement, Reply(0x11A9F4, 0, 0, 0, 0, 0, 0, 0, 0), CanMsgType.ClearFault)));

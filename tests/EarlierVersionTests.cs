@@ -136,7 +136,8 @@ public class EarlierVersionTests
         Assert.Equal(new[] { 1.65, 3.3 }, alcohol.SensorValues);
     }
 
-    public static TheoryData<string, Func<AgreementRequest<CanMessageModel>, AgreementResponse<byte>>, Func<AgreementRequest<CanMessageModel>, AgreementResponse<EncodingResult>>> Versions
+    public static TheoryData<string, Func<AgreementRequest<CanMessageModel>, AgreementResponse<byte>>, Func<AgreementRequest<CanMessageModel>, AgreementResponse<EncodingResult>>,
+        Func<AgreementRequest<CanMessageModel>, AgreementResponse<AlarmInfo>>, Func<AgreementRequest<CanMessageModel>, AgreementResponse<EncodingByte>>> Versions
     {
         get
         {
@@ -146,19 +147,21 @@ public class EarlierVersionTests
             var v108 = new ZHMonitoringAgreement_1_0_8();
             return new()
             {
-                { "1.0.4", v104.VerifyReadVersionMsg, v104.ParseExecuteSingleEncodingMsg },
-                { "1.0.6", v106.VerifyReadVersionMsg, v106.ParseExecuteSingleEncodingMsg },
-                { "1.0.7", v107.VerifyReadVersionMsg, v107.ParseExecuteSingleEncodingMsg },
-                { "1.0.8", v108.VerifyReadVersionMsg, v108.ParseExecuteSingleEncodingMsg },
+                { "1.0.4", v104.VerifyReadVersionMsg, v104.ParseExecuteSingleEncodingMsg, v104.ParseValveStartMsg, v104.ParseReadEncodingVoltageMsg },
+                { "1.0.6", v106.VerifyReadVersionMsg, v106.ParseExecuteSingleEncodingMsg, v106.ParseValveStartMsg, v106.ParseReadEncodingVoltageMsg },
+                { "1.0.7", v107.VerifyReadVersionMsg, v107.ParseExecuteSingleEncodingMsg, v107.ParseValveStartMsg, v107.ParseReadEncodingVoltageMsg },
+                { "1.0.8", v108.VerifyReadVersionMsg, v108.ParseExecuteSingleEncodingMsg, v108.ParseValveStartMsg, v108.ParseReadEncodingVoltageMsg },
             };
         }
     }
 
     [Theory]
     [MemberData(nameof(Versions))]
-    public void VerifyRefusesWrongPrefixLengthOrFrameTypeAndAFailureByteFails(string version,
+    public void VerifyRefusesWrongPrefixLengthOrFrameTypeFailureBytesFailAndVoltageIsHighByteFirst(string version,
         Func<AgreementRequest<CanMessageModel>, AgreementResponse<byte>> verify,
-        Func<AgreementRequest<CanMessageModel>, AgreementResponse<EncodingResult>> parse)
+        Func<AgreementRequest<CanMessageModel>, AgreementResponse<EncodingResult>> parse,
+        Func<AgreementRequest<CanMessageModel>, AgreementResponse<AlarmInfo>> parseValveStart,
+        Func<AgreementRequest<CanMessageModel>, AgreementResponse<EncodingByte>> parseVoltage)
     {
         var reply = Reply(0x11A8F4, new byte[8]);
         Assert.Equal(Dev, verify(Req(reply)).Data);
@@ -173,5 +176,10 @@ public class EarlierVersionTests
         Assert.Equal("单项编码失败", failed.Exception?.Message);
         Assert.Equal((false, Dev), (failed.Data.Result, failed.Data.DeviceId));
         Assert.True(parse(Req(Reply(0x1A90F4, 0xFF, Dev, 0, 0, 0, 0, 0, 0))).Data.Result, version);
+
+        Assert.True(parseValveStart(Req(Reply(0x11A6F4, 0x01, 0xFE, 0, 0, 0, 0, 0, 0))).Data.Result, version);
+        Assert.False(parseValveStart(Req(Reply(0x11A6F4, 0x01, 0x00, 0, 0, 0, 0, 0, 0))).Data.Result, version);
+        Assert.False(parseValveStart(Req(Reply(0x11A6F4, 0x00, 0xFE, 0, 0, 0, 0, 0, 0))).Data.Result, version);
+        Assert.Equal(0x1002, parseVoltage(Req(Reply(0x1A91F4, 0x10, 0x02))).Data.VoltageValue);
     }
 }

@@ -180,9 +180,8 @@ namespace SyneZo.Agreement.Agreements
             {
                 var msgModel = request.RequestData; 
                 var deviceId = ParseExtendedMsgId(msgModel.ID);
-                // VoltageValue weights Data[1] by 256, while VoltageByteHigh holds Data[0]. For
-                // example, bytes 0x10, 0x02 give 16 + 2 * 256 = 528.
-                var res = new EncodingByte { DeviceId = deviceId, VoltageByteHigh = msgModel.Data[0], VoltageByteLow = msgModel.Data[1], VoltageValue = msgModel.Data[0] + msgModel.Data[1] * 256 };
+                // Data[0] is the high byte. For example, bytes 0x10, 0x02 give 16 * 256 + 2 = 4098.
+                var res = new EncodingByte { DeviceId = deviceId, VoltageByteHigh = msgModel.Data[0], VoltageByteLow = msgModel.Data[1], VoltageValue = msgModel.Data[0] * 256 + msgModel.Data[1] };
 
                 return new AgreementResponse<EncodingByte>(res, "编码电压读取成功");
             }
@@ -655,7 +654,7 @@ namespace SyneZo.Agreement.Agreements
                 var msgModel = request.RequestData;
                 var deviceId = ParseExtendedMsgId(msgModel.ID);
 
-                if (msgModel.Data[0] !=0x01&& msgModel.Data[1] !=0xfe)
+                if (msgModel.Data[0] !=0x01|| msgModel.Data[1] !=0xfe)
                 {
                     return new AgreementResponse<AlarmInfo>(new AlarmInfo { DeviceId = deviceId }, new Exception("分阀启动状态异常"), "");
                 }
@@ -787,8 +786,8 @@ namespace SyneZo.Agreement.Agreements
             uint messageId = 0x11AAF5F4;
             // The sensitivity is sent as thousandths split into a high and low byte. For example,
             // 2.5 becomes 2500, so H = 9 and L = 196 (0xC4). Only values from 0 to 65.535 fit in
-            // two bytes, and any fraction finer than 0.001 is truncated.
-            var sensitivity = coSensitivity * 1000;
+            // two bytes, and the value is rounded to the nearest 0.001.
+            var sensitivity = Math.Round(coSensitivity * 1000);
             byte H =(byte)( sensitivity / 256);
             byte L = (byte)(sensitivity % 256);
             // Byte 0 of 0x01 selects write mode, and byte 2 is the target device index.

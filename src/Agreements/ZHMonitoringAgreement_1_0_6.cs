@@ -249,10 +249,9 @@ namespace SyneZo.Agreement.Agreements
         public AgreementResponse<CanMessageModel> CreateWriteCOSensitivityMsg(byte deviceId, double coSsensitivity)
         {
             // Sensitivity is sent in thousandths as a 16-bit big-endian pair. Example: 1.5 gives
-            // 1500, so the high byte is 5 and the low byte is 220 (5 × 256 + 220 = 1500). The byte
-            // casts truncate rather than round. Only values from 0 to 65.535 round-trip, and any
-            // digit past the third decimal is dropped.
-            var coValue = coSsensitivity * 1000;
+            // 1500, so the high byte is 5 and the low byte is 220 (5 × 256 + 220 = 1500). The value
+            // is rounded to the nearest thousandth first. Only values from 0 to 65.535 round-trip.
+            var coValue = Math.Round(coSsensitivity * 1000);
             byte highByte = (byte)(coValue / 256);
             byte lowByte = (byte)(coValue % 256);
             // Layout is 0x01, 0x00, device number, high byte, low byte. The reply's Data[3..4] is
@@ -595,7 +594,7 @@ namespace SyneZo.Agreement.Agreements
                     DeviceId= deviceId,
                     VoltageByteHigh = canMsg.Data[0],
                     VoltageByteLow = canMsg.Data[1],
-                    VoltageValue = canMsg.Data[0] + canMsg.Data[1] * 256,
+                    VoltageValue = canMsg.Data[0] * 256 + canMsg.Data[1],
                 }, "编码电压读取成功");
             }
             catch (Exception ex)
@@ -948,7 +947,7 @@ namespace SyneZo.Agreement.Agreements
                 var canMsg = request.RequestData;
                 var deviceId = this.ParseExtendedMsgId(canMsg.ID);
                
-                if (canMsg.Data[0] != 0x01 && canMsg.Data[1] != 0xFE)
+                if (canMsg.Data[0] != 0x01 || canMsg.Data[1] != 0xFE)
                 {
                     return new AgreementResponse<AlarmInfo>(new AlarmInfo
                     {
@@ -1301,6 +1300,7 @@ namespace SyneZo.Agreement.Agreements
                 {
                     return new AgreementResponse<SmokeSensitivityInfo>(result, new Exception("烟雾灵敏度重置默认值失败"), "");
                 }
+                result.Result = true;
                 return new AgreementResponse<SmokeSensitivityInfo>(result, "烟雾灵敏度重置默认值成功");
             }
             catch (Exception ex)

@@ -248,9 +248,9 @@ namespace SyneZo.Agreement.Agreements
         {
             // Sensitivity is sent in thousandths, split into high and low bytes. For example 1.5
             // becomes 1500, giving high 5 (1500/256 = 5.86, truncated) and low 220 (1500 % 256).
-            // Any fraction left after scaling is cut off, so 1.2345 is sent as 1234. Only results
+            // The scaled value is rounded to a whole number, so 1.2346 is sent as 1235. Only results
             // from 0 to 65535 fit the two bytes.
-            var sensitivityValue = coSsensitivity * 1000;
+            var sensitivityValue = Math.Round(coSsensitivity * 1000);
             //高八位字节
             byte highHex = (byte)(sensitivityValue / 256);
             //低八位字节
@@ -513,14 +513,14 @@ namespace SyneZo.Agreement.Agreements
             {
                 CanMessageModel msg = request.RequestData;
                 byte deviceId = ParseExtendedMsgId(msg.ID);
-                // The combined value treats Data[1] as the high-order byte. For example
-                // Data[0]=0x10 and Data[1]=0x02 give 16 + 512 = 528.
+                // The combined value treats Data[0] as the high-order byte. For example
+                // Data[0]=0x10 and Data[1]=0x02 give 4096 + 2 = 4098.
                 var info = new EncodingByte()
                 {
                     DeviceId = deviceId,
                     VoltageByteHigh = msg.Data[0],
                     VoltageByteLow = msg.Data[1],
-                    VoltageValue = msg.Data[0] + msg.Data[1] * 256
+                    VoltageValue = msg.Data[0] * 256 + msg.Data[1]
                 };
                 return new AgreementResponse<EncodingByte>(info, "编码电压读取成功");
             }
@@ -827,7 +827,7 @@ namespace SyneZo.Agreement.Agreements
             {
                 CanMessageModel msg = request.RequestData;
                 byte deviceId = ParseExtendedMsgId(msg.ID);
-                if (msg.Data[0] != 1 && msg.Data[1] != 0xFE)
+                if (msg.Data[0] != 1 || msg.Data[1] != 0xFE)
                 {
                     return new AgreementResponse<AlarmInfo>(new AlarmInfo()
                     {
@@ -1134,8 +1134,8 @@ namespace SyneZo.Agreement.Agreements
                 {
                     return new AgreementResponse<SmokeSensitivityInfo>(info, new Exception("烟雾灵敏度写入失败"), "");
                 }
-                // Only the write parse sets Result. The read and reset parses signal success only
-                // by the absence of an exception.
+                // The write and reset parses set Result. The read parse signals success only by
+                // the absence of an exception.
                 info.Result = true;
                 return new AgreementResponse<SmokeSensitivityInfo>(info, "烟雾灵敏度写入成功");
             }
@@ -1174,6 +1174,7 @@ namespace SyneZo.Agreement.Agreements
                 {
                     return new AgreementResponse<SmokeSensitivityInfo>(info, new Exception("烟雾灵敏度重置默认值失败"), "");
                 }
+                info.Result = true;
                 return new AgreementResponse<SmokeSensitivityInfo>(info, "烟雾灵敏度重置默认值成功");
             }
             catch (Exception ex)

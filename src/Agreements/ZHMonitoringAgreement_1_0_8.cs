@@ -325,7 +325,7 @@ namespace SyneZo.Agreement.Agreements
             // becomes 1234, so high = 1234 / 256 = 4 (the cast drops the fraction) and low = 1234
             // % 256 = 210. ParseReadCOSensitivityMsg reverses this as (4 * 256 + 210) / 1000 =
             // 1.234. Only values from 0 to 65.535 fit in the two bytes.
-            double coCenv = coSsensitivity * 1000;
+            double coCenv = Math.Round(coSsensitivity * 1000);
             byte coCenvH = (byte)(coCenv / 256);
             byte coCenvL = (byte)(coCenv % 256);
             byte[] data = new byte[5] { 0x01, 0x00, deviceId, coCenvH, coCenvL };
@@ -733,14 +733,14 @@ namespace SyneZo.Agreement.Agreements
                 var msg = request.RequestData;
                 var deviceIndex = ParseExtendedMsgId(msg.ID);
                 
-                // Data[0] is added as the low-order part and Data[1] as the high-order part: Data
-                // = {0x34, 0x12} gives 0x34 + 0x12 * 256 = 4660 (0x1234).
+                // Data[0] is the high-order part and Data[1] the low-order part: Data = {0x12,
+                // 0x34} gives 0x12 * 256 + 0x34 = 4660 (0x1234).
                 return new AgreementResponse<EncodingByte>(new EncodingByte
                 {
                     DeviceId = deviceIndex,
                     VoltageByteHigh = msg.Data[0],
                     VoltageByteLow = msg.Data[1],
-                    VoltageValue = msg.Data[0] + msg.Data[1] * 256
+                    VoltageValue = msg.Data[0] * 256 + msg.Data[1]
                 }, "编码电压读取成功");
             }
             catch (Exception ex)
@@ -1114,7 +1114,7 @@ namespace SyneZo.Agreement.Agreements
             {
                 var msg = request.RequestData;
                 var deviceIndex = ParseExtendedMsgId(msg.ID);
-                if (msg.Data[0] != 0x01 && msg.Data[1] != 0xFE)
+                if (msg.Data[0] != 0x01 || msg.Data[1] != 0xFE)
                     return new AgreementResponse<AlarmInfo>(new AlarmInfo { DeviceId = deviceIndex }, new Exception("分阀启动状态异常"), string.Empty);
 
                 return new AgreementResponse<AlarmInfo>(new AlarmInfo { Result = true, DeviceId = deviceIndex }, "分阀启动成功");

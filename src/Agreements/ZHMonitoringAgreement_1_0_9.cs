@@ -204,7 +204,7 @@ namespace SyneZo.Agreement.Agreements
 
         public AgreementResponse<CanFrame> CreateWriteCOSensitivityMsg(byte deviceId, double coSsensitivity)
         {
-            double value = coSsensitivity * 1000;
+            double value = Math.Round(coSsensitivity * 1000);
             // The sensitivity is sent as thousandths in two bytes. For example, 1.234 becomes
             // 1234, giving high 4 (1234 / 256 = 4.82, truncated) and low 210 (1234 % 256). Values
             // from 0 to 65.535 fit in the two bytes.
@@ -343,9 +343,9 @@ namespace SyneZo.Agreement.Agreements
                 };
                 enbyte.VoltageByteHigh = msg.Data.Span[0];
                 enbyte.VoltageByteLow = msg.Data.Span[1];
-                // Byte 1 is weighted by 256 here. For example, bytes 0x10, 0x02 give 16 + 512 =
-                // 528.
-                enbyte.VoltageValue = msg.Data.Span[0] + msg.Data.Span[1] * 256;
+                // Byte 0 is weighted by 256 here. For example, bytes 0x10, 0x02 give 4096 + 2 =
+                // 4098.
+                enbyte.VoltageValue = msg.Data.Span[0] * 256 + msg.Data.Span[1];
                 return new AgreementResponse<EncodingByte>(enbyte, "编码电压读取成功");
             }
             catch (Exception ex)
@@ -715,7 +715,7 @@ namespace SyneZo.Agreement.Agreements
                     Result = true
                 };
 
-                if (msg.Data.Span[0] != 0x01 && msg.Data.Span[1] != 0xFE)
+                if (msg.Data.Span[0] != 0x01 || msg.Data.Span[1] != 0xFE)
                 {
                     enbyte.Result = false;
                     return new AgreementResponse<AlarmInfo>(enbyte, "分阀启动失败");

@@ -285,9 +285,9 @@ namespace SyneZo.Agreement.Agreements
         public AgreementResponse<CanFrame> CreateWriteCOSensitivityMsg(byte deviceId, double coSsensitivity)
         {
             // The sensitivity goes out in thousandths as a big-endian 16-bit value. For example,
-            // 1.234 becomes 1234, giving high byte 4 and low byte 210. A fractional thousandth is
-            // dropped by the byte cast.
-            double val = coSsensitivity * 1000;
+            // 1.234 becomes 1234, giving high byte 4 and low byte 210. The value is rounded to the
+            // nearest thousandth first, so 1.005 (1004.999… in floating point) is sent as 1005.
+            double val = Math.Round(coSsensitivity * 1000);
             byte highByte = (byte)(val / 256);
             byte lowByte = (byte)(val % 256);
             return new AgreementResponse<CanFrame>(CanFrame.Create(0x11AAF5F4, new byte[] { 0x01, 0x00,deviceId ,highByte, lowByte}, true));

@@ -72,8 +72,8 @@ namespace SyneZo.Agreement.Agreements
                 EncodingByte encodingByte = new EncodingByte { DeviceId = deviceIndex };
                 encodingByte.VoltageByteHigh = msg.Data.Span[0];
                 encodingByte.VoltageByteLow = msg.Data.Span[1];
-                // For example, bytes 0x10 and 0x02 give 16 + 2 * 256 = 528.
-                encodingByte.VoltageValue = msg.Data.Span[0] + msg.Data.Span[1] * 256;
+                // For example, bytes 0x10 and 0x02 give 16 * 256 + 2 = 4098.
+                encodingByte.VoltageValue = msg.Data.Span[0] * 256 + msg.Data.Span[1];
 
                 return new AgreementResponse<EncodingByte>(encodingByte, "编码电压读取成功");
             }
@@ -470,7 +470,7 @@ namespace SyneZo.Agreement.Agreements
                 byte deviceIndex = ParseExtendedMsgId(msg.Id);
 
                 AlarmInfo result = new AlarmInfo { DeviceId = deviceIndex, Result = true };
-                if (msg.Data.Span[0] != 0x01 && msg.Data.Span[1] != 0xFE)
+                if (msg.Data.Span[0] != 0x01 || msg.Data.Span[1] != 0xFE)
                 {
                     result.Result = false;
                     return new AgreementResponse<AlarmInfo>(result, "分阀启动失败");
