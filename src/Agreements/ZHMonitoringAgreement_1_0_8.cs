@@ -1447,7 +1447,7 @@ namespace SyneZo.Agreement.Agreements
 
                 if (msg.Data[2] != 0xFF)
                     return new AgreementResponse<SmokeSensitivityInfo>(result, new Exception("烟雾灵敏度重置默认值失败"), string.Empty);
-
+                result.Result = true;
                 return new AgreementResponse<SmokeSensitivityInfo>(result, "烟雾灵敏度重置默认值成功");
             }
             catch (Exception ex)
