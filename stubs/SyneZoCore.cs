@@ -45,13 +45,3 @@ namespace SyneZo.Core.Interfaces
         void CanError(string msg, Exception ex = null);
     }
 }
-
-namespace SyneZo.Core.Extensions
-{
-    /// <summary>
-    /// CanBootloaderS19 imports this namespace; it calls nothing in it.
-    /// </summary>
-    internal static class ExtensionsNamespace
-    {
-    }
-}

@@ -1,9 +1,7 @@
 using CanLink.Core;
-using System.Buffers.Binary;
 using System.Collections.Generic;
 using SyneZo.Agreement.Enums;
 using SyneZo.Agreement.Models;
-using SyneZo.Core.Extensions;
 using SyneZo.Core.Interfaces;
 using SyneZo.Core.Models;
 

@@ -1,6 +1,3 @@
-using System.Buffers;
-using System.Net.Sockets;
-using System.Numerics;
 using CanLink.Core;
 using SyneZo.Agreement.Enums;
 using SyneZo.Agreement.Helpers;

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Numerics;
 using System.Text;
 using SyneZo.Agreement.Enums;
 using SyneZo.Agreement.Helpers;
