@@ -13,7 +13,7 @@ namespace SyneZo.Agreement.Agreements;
 [Obsolete("该类已过时，请使用新的 Bootloader 类库")]
 public class CanBootloaderS19 : CanBootloaderBase {
     #region 配置和初始化
-    public CanBootloaderS19(ICanLog? log, ICanChannel canService) : base(log, canService) {
+    public CanBootloaderS19(ICanLog log, ICanChannel canService) : base(log, canService) {
     }
 
     public CanBootloaderS19(ICanChannel canService) : base(null, canService) {
@@ -104,13 +104,13 @@ public class CanBootloaderS19 : CanBootloaderBase {
     /// <summary>
     /// 写入命令类型
     /// </summary>
-    private List<CanBootloaderS19.WriteTypeConfig> _writeTypeList = [
-        new CanBootloaderS19.WriteTypeConfig(S19FileWriteTypes.ChipUnlock),
-        new CanBootloaderS19.WriteTypeConfig(S19FileWriteTypes.StartBootloader),
-        new CanBootloaderS19.WriteTypeConfig(S19FileWriteTypes.SwitchWriteMode),
-        new CanBootloaderS19.WriteTypeConfig(S19FileWriteTypes.WriteData),
-        new CanBootloaderS19.WriteTypeConfig(S19FileWriteTypes.WriteDataEnd),
-        new CanBootloaderS19.WriteTypeConfig(S19FileWriteTypes.EndBootloader)
+    private List<WriteTypeConfig> _writeTypeList = [
+        new WriteTypeConfig(S19FileWriteTypes.ChipUnlock),
+        new WriteTypeConfig(S19FileWriteTypes.StartBootloader),
+        new WriteTypeConfig(S19FileWriteTypes.SwitchWriteMode),
+        new WriteTypeConfig(S19FileWriteTypes.WriteData),
+        new WriteTypeConfig(S19FileWriteTypes.WriteDataEnd),
+        new WriteTypeConfig(S19FileWriteTypes.EndBootloader)
     ];
 
     /// <summary>
@@ -136,7 +136,7 @@ public class CanBootloaderS19 : CanBootloaderBase {
     private bool GetWriteStatus(S19FileWriteTypes writeType) {
         // Stages not in the list, such as None or EnterDebugMode, always report false, so a wait
         // on them never succeeds.
-        CanBootloaderS19.WriteTypeConfig config = _writeTypeList.FirstOrDefault(x => x.WriteType == writeType);
+        WriteTypeConfig config = _writeTypeList.FirstOrDefault(x => x.WriteType == writeType);
         if (config == null) {
             return false;
         }
@@ -147,13 +147,13 @@ public class CanBootloaderS19 : CanBootloaderBase {
     /// 设置固件命令发送状态
     /// </summary>
     /// <param name="writeType"></param>
-    /// <param name="isOverwrite"></param>
+    /// <param name="status"></param>
     /// <returns></returns>
-    private void SetWriteStatus(S19FileWriteTypes writeType, bool isOverwrite) {
+    private void SetWriteStatus(S19FileWriteTypes writeType, bool status) {
         // A stage not in the list is ignored.
-        CanBootloaderS19.WriteTypeConfig config = _writeTypeList.FirstOrDefault(x => x.WriteType == writeType);
+        WriteTypeConfig config = _writeTypeList.FirstOrDefault(x => x.WriteType == writeType);
         if (config != null) {
-            config.IsExecute = isOverwrite;
+            config.IsExecute = status;
         }
     }
     #endregion
@@ -173,7 +173,7 @@ public class CanBootloaderS19 : CanBootloaderBase {
         _receiveFrameCountShould = 0;
         _writeType = S19FileWriteTypes.None;
         // Flags left over from a previous run would otherwise let the waits pass at once.
-        foreach(CanBootloaderS19.WriteTypeConfig item in this._writeTypeList) {
+        foreach(WriteTypeConfig item in this._writeTypeList) {
             item.IsExecute = false;
         }
         LogMsg("状态初始化完成", LogLevel.Info);
@@ -262,10 +262,9 @@ public class CanBootloaderS19 : CanBootloaderBase {
             int processedDataCount = 0;
             double progress = 0;
             bool isFirstWrite = true;
-            int recordIndex = 0;
 
-            CanFrame wite_msg = default;
-            CanFrame wite_end_msg = default;
+            CanFrame write_msg = default;
+            CanFrame write_end_msg = default;
             CanFrame end_msg = default;
 
             foreach(S19LineRecord record in _fileInfo.Records) {
@@ -276,8 +275,8 @@ public class CanBootloaderS19 : CanBootloaderBase {
                     _writeType = S19FileWriteTypes.WriteData;
                     // 重置写入状态
                     this.SetWriteStatus(S19FileWriteTypes.WriteData, false);
-                    wite_msg = CanFrame.Create(COMMAND_ID, dataB8, true);
-                    success = await SendCanMsg(wite_msg);
+                    write_msg = CanFrame.Create(COMMAND_ID, dataB8, true);
+                    success = await SendCanMsg(write_msg);
                     if (!success) {
                         throw new Exception("数据写入命令发送失败");
                     }
@@ -301,8 +300,8 @@ public class CanBootloaderS19 : CanBootloaderBase {
                 _writeDataStartC3 = false;
                 // 重置写入状态
                 this.SetWriteStatus(S19FileWriteTypes.WriteDataEnd, false);
-                wite_end_msg = CanFrame.Create(COMMAND_ID, new byte[] { OPCODE_WRITE_DATA_END }, true);
-                success = await SendCanMsg(wite_end_msg);
+                write_end_msg = CanFrame.Create(COMMAND_ID, new byte[] { OPCODE_WRITE_DATA_END }, true);
+                success = await SendCanMsg(write_end_msg);
                 if (!success) {
                     throw new Exception("数据写入结束命令发送失败");
                 }
@@ -315,7 +314,6 @@ public class CanBootloaderS19 : CanBootloaderBase {
 
                 //计算进度
                 processedDataCount += record.Data_S19.Count;
-                recordIndex++;
                 //当前进度
                 progress = (double)processedDataCount / totalDataCount;
                 progress *= 100;
@@ -359,11 +357,11 @@ public class CanBootloaderS19 : CanBootloaderBase {
             #endregion
         } catch(OperationCanceledException e) {
             LogMsg("固件写入任务被取消", LogLevel.Warn);
-            ((ILog?)_log)?.Info("固件写入任务被取消");
+            _log?.Info("固件写入任务被取消");
             return new BaseResponse(e, "固件写入任务被取消");
         } catch(Exception e) {
             LogMsg("固件写入失败: " + e.Message, LogLevel.Error);
-            ((ILog?)_log)?.Error("固件写入失败", e);
+            _log?.Error("固件写入失败", e);
             return new BaseResponse(e, "固件写入失败" + e.Message);
         }
     }
@@ -384,7 +382,7 @@ public class CanBootloaderS19 : CanBootloaderBase {
             case S19FileWriteTypes.ChipUnlock:
                 const byte B8_50 = 0x50;
                 // Only IDs with at least three hex digits are checked here.
-                string id_hex = ((uint)msg.Id).ToString("X");
+                string id_hex = msg.Id.ToString("X");
                 if (id_hex.Length < 3) {
                     break;
                 }
