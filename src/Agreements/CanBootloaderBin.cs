@@ -104,12 +104,12 @@ namespace SyneZo.Agreement.Agreements
             // Bytes 0x55 to command 5 request write mode. Send results here are discarded because
             // the later wait reports the failure. The 300 ms delay gives the node time to switch
             // before it is queried.
-            var Msg_1 = CanFrame.Create(CreateSendId(nodeAddr, 0x05), new byte[] { 0x55, 0x55, 0x55, 0x55 }, true);
-            _ = await SendCanMsg(Msg_1);
+            var enterMsg = CanFrame.Create(CreateSendId(nodeAddr, 0x05), new byte[] { 0x55, 0x55, 0x55, 0x55 }, true);
+            _ = await SendCanMsg(enterMsg);
             await Task.Delay(SWITCH_WRITE_MODE_DELAY_MS, cts);
 
-            var Msg_2 = CanFrame.Create(CreateSendId(nodeAddr, 0x03), new byte[1], true);
-            _ = await SendCanMsg(Msg_2);
+            var scanMsg = CanFrame.Create(CreateSendId(nodeAddr, 0x03), new byte[1], true);
+            _ = await SendCanMsg(scanMsg);
 
             // 等待写入模式切换成功
             if (!await CheckWriteStatus(() => GetWriteStatus(_writeType), cts, SWITCH_RUN_MODE_DELAY_MS))
@@ -197,13 +197,12 @@ namespace SyneZo.Agreement.Agreements
             // 写入数据块
             _writeType = BinFileWriteTypes.DataWriteVerify;
             var dataSendId = CreateSendId(nodeAddr, 0x02);
-            var dataMsg = CanFrame.Create(0, Array.Empty<byte>(), false);
             foreach (var data in blockDataArray)
             {
                 CheckCts(cts);
                 // Every frame is built from the full 8-byte buffer, so the last frame carries 8
                 // bytes with a zero-padded tail.
-                dataMsg = CanFrame.Create(dataSendId, data.data, true);
+                var dataMsg = CanFrame.Create(dataSendId, data.data, true);
                 if (!await SendCanMsg(dataMsg))
                 {
                     throw new Exception($"执行数据写入失败，数据块 {blockIndex} 执行写入异常");
@@ -383,17 +382,16 @@ namespace SyneZo.Agreement.Agreements
                 CheckCts(cts);
 
                 LogMsg("开始写入固件文件");
-                int writeDataLen = WRITE_BLOCK_SIZE;
                 double progress = 0;
                 // For example, 1000 bytes gives 4 blocks of 256, 256, 256 and 232. An empty file
                 // gives no blocks, so only the final 100% is reported.
-                var totalBlocks = (int)Math.Ceiling((double)fileSize / writeDataLen);
+                var totalBlocks = (int)Math.Ceiling((double)fileSize / WRITE_BLOCK_SIZE);
                 int offset = 0;
 
                 for (int i = 0; i < totalBlocks; i++)
                 {
                     CheckCts(cts);
-                    int blockLen = (int)Math.Min(writeDataLen, fileSize - offset);
+                    int blockLen = (int)Math.Min(WRITE_BLOCK_SIZE, fileSize - offset);
                     byte[] blockData = new byte[blockLen];
                     Buffer.BlockCopy(fileData, offset, blockData, 0, blockLen);
                     await WriteDataBlock(config.WriteDeviceNode, i, blockData, cts);
@@ -440,8 +438,7 @@ namespace SyneZo.Agreement.Agreements
             // command 3 gives 123 and ID 0x123; node 150 with command 2 gives 1502 and 0x1502. The
             // thousands digit is not masked, so it can take more than four bits.
             uint baseAddr = baseId * 10 + targetAddress;
-            uint sendId = ((((baseAddr / 1000) << 12) | (((baseAddr / 100) % 10) << 8) | (((baseAddr / 10) % 10) << 4) | (baseAddr % 10)));
-            return sendId;
+            return ((baseAddr / 1000) << 12) | (((baseAddr / 100) % 10) << 8) | (((baseAddr / 10) % 10) << 4) | (baseAddr % 10);
         }
 
         public override async Task ProcessCanMessage(CanFrame msg)
