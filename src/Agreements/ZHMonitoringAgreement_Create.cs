@@ -129,8 +129,8 @@ namespace SyneZo.Agreement.Agreements
         public AgreementResponse<CanFrame> CreateEnterDebugModeMsg(bool isEnter)
         {
             // 0x01 enters debug mode and 0x00 leaves it.
-            byte isM01 = (byte)(isEnter == true ? 0x01 : 0x00);
-            return new AgreementResponse<CanFrame>(CanFrame.Create(0x1A23F5F4, new[] { isM01 }, true));
+            byte typeFlag = (byte)(isEnter ? 0x01 : 0x00);
+            return new AgreementResponse<CanFrame>(CanFrame.Create(0x1A23F5F4, new[] { typeFlag }, true));
         }
         #endregion
 

@@ -291,15 +291,15 @@ namespace SyneZo.Agreement.Agreements
         {
             try
             {
-                SensorRequestModel SensorRequestModel = request.RequestData;
-                CanFrame msg = SensorRequestModel.CanMsgInfo;
+                SensorRequestModel reqModel = request.RequestData;
+                CanFrame msg = reqModel.CanMsgInfo;
                 byte deviceIndex = ParseExtendedMsgId(msg.Id);
 
-                SensorDataInfo sensorValue = new SensorDataInfo() { DeviceId = deviceIndex, DeviceType = SensorRequestModel.DeviceType, SensorCount = SensorRequestModel.SensorCount};
+                SensorDataInfo sensorValue = new SensorDataInfo() { DeviceId = deviceIndex, DeviceType = reqModel.DeviceType, SensorCount = reqModel.SensorCount};
                 // SensorCount comes from the request model, not from the frame. Each sensor takes
                 // two big-endian bytes, so the 8-byte frame holds at most 4 sensors. A larger
                 // count throws and ends in the error response.
-                for (int i = 0; i < SensorRequestModel.SensorCount; i++)
+                for (int i = 0; i < reqModel.SensorCount; i++)
                 {
                     // The raw value is in hundredths of a degree, offset by 40. For example, 0x1A,
                     // 0x0A gives 6666, then 66.66 - 40 = 26.66.
@@ -327,16 +327,16 @@ namespace SyneZo.Agreement.Agreements
         {
             try
             {
-                SensorRequestModel SensorRequestModel = request.RequestData;
-                CanFrame msg = SensorRequestModel.CanMsgInfo;
+                SensorRequestModel reqModel = request.RequestData;
+                CanFrame msg = reqModel.CanMsgInfo;
                 byte deviceIndex = ParseExtendedMsgId(msg.Id);
 
-                SensorDataInfo sensorValue = new SensorDataInfo() { DeviceId = deviceIndex, DeviceType = SensorRequestModel.DeviceType, SensorCount = SensorRequestModel.SensorCount };
-                for (int i = 0; i < SensorRequestModel.SensorCount; i++)
+                SensorDataInfo sensorValue = new SensorDataInfo() { DeviceId = deviceIndex, DeviceType = reqModel.DeviceType, SensorCount = reqModel.SensorCount };
+                for (int i = 0; i < reqModel.SensorCount; i++)
                 {
                     // The smoke reading is the raw 16-bit count, with no scaling.
                     int value = (msg.Data.Span[i + i] * 256) + msg.Data.Span[2 * i + 1];
-                    sensorValue.SensorValues.Add((double)value);
+                    sensorValue.SensorValues.Add(value);
                 }
 
                 return new AgreementResponse<SensorDataInfo>(sensorValue, "获取烟雾数据成功");
@@ -358,12 +358,12 @@ namespace SyneZo.Agreement.Agreements
         {
             try
             {
-                SensorRequestModel SensorRequestModel = request.RequestData;
-                CanFrame msg = SensorRequestModel.CanMsgInfo;
+                SensorRequestModel reqModel = request.RequestData;
+                CanFrame msg = reqModel.CanMsgInfo;
                 byte deviceIndex = ParseExtendedMsgId(msg.Id);
 
-                SensorDataInfo sensorValue = new SensorDataInfo() { DeviceId = deviceIndex, DeviceType = SensorRequestModel.DeviceType, SensorCount = SensorRequestModel.SensorCount };
-                for (int i = 0; i < SensorRequestModel.SensorCount; i++)
+                SensorDataInfo sensorValue = new SensorDataInfo() { DeviceId = deviceIndex, DeviceType = reqModel.DeviceType, SensorCount = reqModel.SensorCount };
+                for (int i = 0; i < reqModel.SensorCount; i++)
                 {
                     // The raw reading is a 12-bit count. Algorithm One scales it to 5 V and Two to
                     // 3.3 V; any other value keeps the raw count. For example, 2048 under One
@@ -371,7 +371,7 @@ namespace SyneZo.Agreement.Agreements
                     double value = (msg.Data.Span[i + i] * 256) + msg.Data.Span[2 * i + 1];
                     // The algorithm comes from ParseReadDeviceTypeMsg, which sets Two only for
                     // device codes 4, 6 and 7.
-                    switch (SensorRequestModel.VocAlgorithm)
+                    switch (reqModel.VocAlgorithm)
                     {
                         case VocAlgorithm.One:
                             value = value * 5.0 / 4095.0;
@@ -403,16 +403,16 @@ namespace SyneZo.Agreement.Agreements
         {
             try
             {
-                SensorRequestModel SensorRequestModel = request.RequestData;
-                CanFrame msg = SensorRequestModel.CanMsgInfo;
+                SensorRequestModel reqModel = request.RequestData;
+                CanFrame msg = reqModel.CanMsgInfo;
                 byte deviceIndex = ParseExtendedMsgId(msg.Id);
 
-                SensorDataInfo sensorValue = new SensorDataInfo() { DeviceId = deviceIndex, DeviceType = SensorRequestModel.DeviceType, SensorCount = SensorRequestModel.SensorCount };
-                for (int i = 0; i < SensorRequestModel.SensorCount; i++)
+                SensorDataInfo sensorValue = new SensorDataInfo() { DeviceId = deviceIndex, DeviceType = reqModel.DeviceType, SensorCount = reqModel.SensorCount };
+                for (int i = 0; i < reqModel.SensorCount; i++)
                 {
                     // Like smoke, hydrogen is an unscaled big-endian 16-bit count.
                     int value = (msg.Data.Span[i + i] * 256) + msg.Data.Span[2 * i + 1];
-                    sensorValue.SensorValues.Add((double)value);
+                    sensorValue.SensorValues.Add(value);
                 }
 
                 return new AgreementResponse<SensorDataInfo>(sensorValue, "获取氢气数据成功");
@@ -434,16 +434,16 @@ namespace SyneZo.Agreement.Agreements
         {
             try
             {
-                SensorRequestModel SensorRequestModel = request.RequestData;
-                CanFrame msg = SensorRequestModel.CanMsgInfo;
+                SensorRequestModel reqModel = request.RequestData;
+                CanFrame msg = reqModel.CanMsgInfo;
                 byte deviceIndex = ParseExtendedMsgId(msg.Id);
 
-                SensorDataInfo sensorValue = new SensorDataInfo() { DeviceId = deviceIndex, DeviceType = SensorRequestModel.DeviceType, SensorCount = SensorRequestModel.SensorCount };
-                for (int i = 0; i < SensorRequestModel.SensorCount; i++)
+                SensorDataInfo sensorValue = new SensorDataInfo() { DeviceId = deviceIndex, DeviceType = reqModel.DeviceType, SensorCount = reqModel.SensorCount };
+                for (int i = 0; i < reqModel.SensorCount; i++)
                 {
                     // CO is also an unscaled big-endian 16-bit count.
                     int value = (msg.Data.Span[i + i] * 256) + msg.Data.Span[2 * i + 1];
-                    sensorValue.SensorValues.Add((double)value);
+                    sensorValue.SensorValues.Add(value);
                 }
 
                 return new AgreementResponse<SensorDataInfo>(sensorValue, "获取一氧化碳数据成功");
@@ -1071,7 +1071,7 @@ namespace SyneZo.Agreement.Agreements
 
                 // The length byte is applied only after the CRC passes. 0 gives an empty barcode,
                 // and a value above 32 throws and ends in the error response.
-                byte[] barcodeBytes = new byte[(int)(msgs[0].Data.Span[0])];
+                byte[] barcodeBytes = new byte[msgs[0].Data.Span[0]];
                 Buffer.BlockCopy(barcodeData, 0, barcodeBytes, 0, barcodeBytes.Length);
                 result.Barcode = Encoding.ASCII.GetString(barcodeBytes);
 
