@@ -26,8 +26,8 @@ namespace SyneZo.Agreement.Agreements
             // Hex formatting drops leading zeros, so an 8-character string means the ID is at
             // least 0x10000000. Every ID used here starts with 1, so a frame whose top digit is
             // zero is rejected even if the rest matches.
-            string need = msg.ID.ToString("X"); 
-            if (msg.IsExtended && need.Length==8)
+            string strId = msg.ID.ToString("X"); 
+            if (msg.IsExtended && strId.Length==8)
             {
                 return true;
             }
@@ -86,7 +86,7 @@ namespace SyneZo.Agreement.Agreements
                 return Convert.ToByte(msgIdStr.Substring(6, 2), 16);
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // Any failure, such as an ID with fewer than 8 hex digits, returns 0. A result of
                 // 0 cannot be told apart from a real device id of 0.

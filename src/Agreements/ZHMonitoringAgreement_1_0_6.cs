@@ -87,7 +87,7 @@ namespace SyneZo.Agreement.Agreements
             {
                 // A short ID string makes Substring throw. So 0 is returned both for device 0 and
                 // for an ID that could not be split.
-                return 0; ;
+                return 0;
             }
         }
         #endregion
